@@ -43,6 +43,18 @@ namespace ZALRENO
         public List<ParameterForOracle> OracleParameterList { get; set; }
         public List<ParameterForSqlServer> SqlServerParameterList { get; set; }
     }
+    /// <summary>
+    /// 实体：Oracle参数
+    /// </summary>
+    public class ParameterForOracle
+    {
+    }
+    /// <summary>
+    /// 实体：SqlServer参数
+    /// </summary>
+    public class ParameterForSqlServer
+    {
+    }
 
 
 
