@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Configuration;
 using System.Data;
 using System.Data.Entity.Core.EntityClient;
 using System.Data.SqlClient;
@@ -99,10 +100,10 @@ namespace ZALRENO
     public class OracleHelper1
     {
         /// <summary>
-        /// Every helper method opens its own connection from this single string, so all queries go
-        /// to the same database and user.
+        /// Every helper method opens its own connection from this single string, the connection string
+        /// "oracleConnectionStr" of the caller's App.config, so all queries go to the same database and user.
         /// </summary>
-        private static readonly string oracleConnectionStr = "User ID=emruser;Password=<password>;Data Source=127.0.0.1/emrdb;";
+        private static readonly string oracleConnectionStr = ConfigurationManager.ConnectionStrings["oracleConnectionStr"].ConnectionString;
 
         /// <summary>
         /// Runs a query and returns its rows. The connection is closed on return, so the returned
