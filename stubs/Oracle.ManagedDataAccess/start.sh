@@ -17,5 +17,5 @@ CREATE DATABASE emrdb OWNER emruser;
 ALTER DATABASE emrdb SET search_path = "$user", public, oracle;
 SQL
 as_postgres -d emrdb -f "$here/oracle_dictionary.sql"
-PGPASSWORD='<password>' psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U emruser -d emrdb -f "$here/../../001_GARROTIX/BLOGTEST.sql"
+PGPASSWORD='<password>' psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U emruser -d emrdb -f "$here/../../GARROTIX/BLOGTEST.sql"
 echo "Oracle stand-in ready: emrdb on 127.0.0.1"
