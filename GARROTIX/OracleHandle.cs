@@ -66,8 +66,7 @@ namespace GARROTIX
             
             // Unlike GetDBTable, this returns an empty table rather than null when nothing
             // matches.
-            DataTable dt = OracleHelper.ExecuteDataTable(sql, new OracleParameter("tableName", (object)tableName ?? DBNull.Value));
-            return dt;
+            return OracleHelper.ExecuteDataTable(sql, new OracleParameter("tableName", (object)tableName ?? DBNull.Value));
         }
         /// <summary>
         /// 当前表的主键列名
@@ -81,8 +80,7 @@ namespace GARROTIX
                                               LEFT JOIN USER_CONS_COLUMNS B ON A.CONSTRAINT_NAME = B.CONSTRAINT_NAME
                                              WHERE A.CONSTRAINT_TYPE = 'P' AND B.TABLE_NAME = :tableName";
 
-            DataTable dt = OracleHelper.ExecuteDataTable(sql, new OracleParameter("tableName", (object)tableName ?? DBNull.Value));
-            return dt;
+            return OracleHelper.ExecuteDataTable(sql, new OracleParameter("tableName", (object)tableName ?? DBNull.Value));
         }
         /// <summary>
         /// 数据库类型转换

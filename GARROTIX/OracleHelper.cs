@@ -32,12 +32,11 @@ namespace GARROTIX
                 try
                 {
                     conn.Open();
-                    var state = conn.State;
-                    return state.ToString();
+                    return conn.State.ToString();
                 }
                 catch (Exception ex)
                 {
-                    return ex.Message.ToString();
+                    return ex.Message;
                 }
                 finally
                 {
@@ -123,7 +122,6 @@ namespace GARROTIX
             str.Append(" VALUES (");
             // The ID is taken from the sequence on the server, so callers never supply it.
             str.Append(" SEQ_BlogTestID.Nextval,:Name,:Picture) ");
-            int count = 0;
             using (OracleConnection conn = new OracleConnection(connStr))
             {
                 conn.Open();
@@ -135,12 +133,9 @@ namespace GARROTIX
                     // decides whether a NULL is stored.
                     comm.Parameters.Add(new OracleParameter(":Picture", OracleDbType.Blob)).Value = picture;
 
-                    count = comm.ExecuteNonQuery();
-
+                    return comm.ExecuteNonQuery();
                 }
             }
-
-            return count;
         }
         /// <summary>
         /// 批量添加图片
@@ -152,7 +147,6 @@ namespace GARROTIX
             str.Append(" ID,NAME,PICTURE)");
             str.Append(" VALUES (");
             str.Append(" SEQ_BlogTestID.Nextval,:Name,:Picture) ");
-            int count = 0;
             // A null list throws here. An empty list gives an ArrayBindCount of 0, and how the
             // driver executes that is not handled in this method.
             var n = list.Count;
@@ -170,8 +164,7 @@ namespace GARROTIX
                     comm.Parameters.Add(new OracleParameter(":Picture", OracleDbType.Blob, ParameterDirection.Input)).Value = list.Select(x => x.Image).ToArray();    ////添加二进制图片
                     // The return value is the total number of rows inserted over all array
                     // elements, for example 3 items give 3.
-                    count = comm.ExecuteNonQuery();
-                    return count;
+                    return comm.ExecuteNonQuery();
                 }
             }
         }
