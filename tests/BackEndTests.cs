@@ -1,4 +1,4 @@
-// The jobs of ../shared/JOBS.md, against the Oracle stand-in that stubs/Oracle.ManagedDataAccess/start.sh starts.
+// Tests of GARROTIX and ZALRENO, against the Oracle stand-in that stubs/Oracle.ManagedDataAccess/start.sh starts.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,11 +10,11 @@ using ZALRENO;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class BackEndTests
 {
     const string ConnStr = "User ID=emruser;Password=<password>;Data Source=127.0.0.1/emrdb;";
 
-    public JobTests() => OracleHelper.connStr = ConnStr;
+    public BackEndTests() => OracleHelper.connStr = ConnStr;
 
     static void CreateTable(string name, string columns)
     {
@@ -50,25 +50,25 @@ public class JobTests
     [Fact]
     public void ExecuteNonQuery_CountsTheRowsAffected()
     {
-        CreateTable("JOB_STATEMENT", "ID NUMBER, NAME VARCHAR(20)");
-        Assert.Equal(1, OracleHelper.ExecuteNonQuery("INSERT INTO JOB_STATEMENT VALUES (:ID, :NAME)",
+        CreateTable("TEST_STATEMENT", "ID NUMBER, NAME VARCHAR(20)");
+        Assert.Equal(1, OracleHelper.ExecuteNonQuery("INSERT INTO TEST_STATEMENT VALUES (:ID, :NAME)",
             new OracleParameter(":ID", 1), new OracleParameter(":NAME", "a")));
-        Assert.Equal(1, OracleHelper.ExecuteNonQuery("INSERT INTO JOB_STATEMENT VALUES (:ID, :NAME)",
+        Assert.Equal(1, OracleHelper.ExecuteNonQuery("INSERT INTO TEST_STATEMENT VALUES (:ID, :NAME)",
             new OracleParameter(":ID", 2), new OracleParameter(":NAME", null)));
-        Assert.Equal(2, OracleHelper.ExecuteNonQuery("UPDATE JOB_STATEMENT SET NAME = 'b'"));
-        Assert.Equal(2, OracleHelper.ExecuteNonQuery("DELETE FROM JOB_STATEMENT"));
+        Assert.Equal(2, OracleHelper.ExecuteNonQuery("UPDATE TEST_STATEMENT SET NAME = 'b'"));
+        Assert.Equal(2, OracleHelper.ExecuteNonQuery("DELETE FROM TEST_STATEMENT"));
     }
 
     [Fact]
     public void ExecuteDataTable_ReturnsTheRows()
     {
-        CreateTable("JOB_QUERY", "ID NUMBER, NAME VARCHAR(20)");
-        OracleHelper.ExecuteNonQuery("INSERT INTO JOB_QUERY VALUES (1, 'a')");
-        OracleHelper.ExecuteNonQuery("INSERT INTO JOB_QUERY VALUES (2, 'b')");
+        CreateTable("TEST_QUERY", "ID NUMBER, NAME VARCHAR(20)");
+        OracleHelper.ExecuteNonQuery("INSERT INTO TEST_QUERY VALUES (1, 'a')");
+        OracleHelper.ExecuteNonQuery("INSERT INTO TEST_QUERY VALUES (2, 'b')");
 
-        var all = OracleHelper.ExecuteDataTable("SELECT ID, NAME FROM JOB_QUERY ORDER BY ID");
+        var all = OracleHelper.ExecuteDataTable("SELECT ID, NAME FROM TEST_QUERY ORDER BY ID");
         Assert.Equal(new[] { "a", "b" }, all.Rows.Cast<DataRow>().Select(row => (string)row["NAME"]));
-        var byName = OracleHelper.ExecuteDataTable("SELECT ID FROM JOB_QUERY WHERE NAME = :second OR ID = :first",
+        var byName = OracleHelper.ExecuteDataTable("SELECT ID FROM TEST_QUERY WHERE NAME = :second OR ID = :first",
             new OracleParameter("first", 1), new OracleParameter("second", "b"));
         Assert.Equal(2, byName.Rows.Count);
     }
@@ -103,31 +103,31 @@ public class JobTests
     [Fact]
     public void GetDBTable_ListsTheUsersTables()
     {
-        CreateTable("JOB_LISTED", "ID NUMBER");
-        Assert.Contains("JOB_LISTED", OracleHandle.GetDBTable().Rows.Cast<DataRow>().Select(row => (string)row["TABLE_NAME"]));
-        Assert.Equal("JOB_LISTED", Assert.Single(OracleHandle.GetDBTable("JOB_LISTED").Rows.Cast<DataRow>())["TABLE_NAME"]);
+        CreateTable("TEST_LISTED", "ID NUMBER");
+        Assert.Contains("TEST_LISTED", OracleHandle.GetDBTable().Rows.Cast<DataRow>().Select(row => (string)row["TABLE_NAME"]));
+        Assert.Equal("TEST_LISTED", Assert.Single(OracleHandle.GetDBTable("TEST_LISTED").Rows.Cast<DataRow>())["TABLE_NAME"]);
     }
 
     [Fact]
     public void GetDBTableCol_DescribesEachColumn()
     {
-        CreateTable("JOB_COLUMNS", "ID NUMBER NOT NULL, NAME VARCHAR(20), BORN DATE, PICTURE BLOB");
-        OracleHelper.ExecuteNonQuery("COMMENT ON COLUMN JOB_COLUMNS.NAME IS 'the name'");
-        var columns = OracleHandle.GetDBTableCol("JOB_COLUMNS").Rows.Cast<DataRow>().ToDictionary(row => (string)row["字段名"]);
+        CreateTable("TEST_COLUMNS", "ID NUMBER NOT NULL, NAME VARCHAR(20), BORN DATE, PICTURE BLOB");
+        OracleHelper.ExecuteNonQuery("COMMENT ON COLUMN TEST_COLUMNS.NAME IS 'the name'");
+        var columns = OracleHandle.GetDBTableCol("TEST_COLUMNS").Rows.Cast<DataRow>().ToDictionary(row => (string)row["字段名"]);
         Assert.Equal(new[] { "NUMBER", "VARCHAR2", "DATE", "BLOB" },
             new[] { "ID", "NAME", "BORN", "PICTURE" }.Select(name => columns[name]["数据类型"]));
         Assert.Equal(20, Convert.ToInt32(columns["NAME"]["长度"]));
         Assert.Equal("N", columns["ID"]["允许空值"]);
         Assert.Equal("Y", columns["NAME"]["允许空值"]);
         Assert.Equal("the name", columns["NAME"]["备注"]);
-        Assert.Equal("JOB_COLUMNS", columns["ID"]["表名"]);
+        Assert.Equal("TEST_COLUMNS", columns["ID"]["表名"]);
     }
 
     [Fact]
     public void GetDBTablePField_GivesEachPrimaryKeyColumn()
     {
-        CreateTable("JOB_KEYED", "A NUMBER, B NUMBER, C NUMBER, PRIMARY KEY (A, B)");
-        var key = OracleHandle.GetDBTablePField("JOB_KEYED").Rows.Cast<DataRow>().ToArray();
+        CreateTable("TEST_KEYED", "A NUMBER, B NUMBER, C NUMBER, PRIMARY KEY (A, B)");
+        var key = OracleHandle.GetDBTablePField("TEST_KEYED").Rows.Cast<DataRow>().ToArray();
         Assert.Equal(new[] { "A", "B" }, key.Select(row => (string)row["COLUMN_NAME"]).OrderBy(name => name));
         Assert.All(key, row => Assert.Equal("P", row["CONSTRAINT_TYPE"]));
     }
@@ -135,10 +135,10 @@ public class JobTests
     [Fact]
     public void UnknownNamesAndMissingKeys_GiveNullOrEmpty()
     {
-        CreateTable("JOB_UNKEYED", "ID NUMBER UNIQUE");
-        Assert.Null(OracleHandle.GetDBTable("JOB_NO_SUCH_TABLE"));
-        Assert.Empty(OracleHandle.GetDBTableCol("JOB_NO_SUCH_TABLE").Rows);
-        Assert.Empty(OracleHandle.GetDBTablePField("JOB_UNKEYED").Rows);
+        CreateTable("TEST_UNKEYED", "ID NUMBER UNIQUE");
+        Assert.Null(OracleHandle.GetDBTable("TEST_NO_SUCH_TABLE"));
+        Assert.Empty(OracleHandle.GetDBTableCol("TEST_NO_SUCH_TABLE").Rows);
+        Assert.Empty(OracleHandle.GetDBTablePField("TEST_UNKEYED").Rows);
     }
 
     [Theory]
@@ -155,18 +155,18 @@ public class JobTests
     [Fact]
     public void GetDBView_ListsTheUsersViews()
     {
-        OracleHelper.ExecuteNonQuery("CREATE OR REPLACE VIEW JOB_VIEW AS SELECT ID, NAME FROM BLOGTEST");
-        var view = OracleHandle.GetDBView().Rows.Cast<DataRow>().Single(row => (string)row["VIEW_NAME"] == "JOB_VIEW");
+        OracleHelper.ExecuteNonQuery("CREATE OR REPLACE VIEW TEST_VIEW AS SELECT ID, NAME FROM BLOGTEST");
+        var view = OracleHandle.GetDBView().Rows.Cast<DataRow>().Single(row => (string)row["VIEW_NAME"] == "TEST_VIEW");
         Assert.Contains("blogtest", ((string)view["TEXT"]).ToLowerInvariant());
     }
 
     [Fact]
     public void OracleHelper1_RunsSqlOnTheEmrDatabase()
     {
-        CreateTable("JOB_EMR", "ID NUMBER");
-        Assert.Equal(1, OracleHelper1.ExecuteNonQuery("INSERT INTO JOB_EMR VALUES (:ID)", new OracleParameter("ID", 1)));
-        Assert.Equal(1, OracleHelper1.ExecuteNonQuery("INSERT INTO JOB_EMR VALUES (:ID)", new OracleParameter("ID", 2)));
-        Assert.Equal(2, Convert.ToInt32(OracleHelper1.ExecuteScalar("SELECT COUNT(*) FROM JOB_EMR")));
-        Assert.Equal(1, OracleHelper1.ExecuteDataTable("SELECT ID FROM JOB_EMR WHERE ID > :low", new OracleParameter("low", 1)).Rows.Count);
+        CreateTable("TEST_EMR", "ID NUMBER");
+        Assert.Equal(1, OracleHelper1.ExecuteNonQuery("INSERT INTO TEST_EMR VALUES (:ID)", new OracleParameter("ID", 1)));
+        Assert.Equal(1, OracleHelper1.ExecuteNonQuery("INSERT INTO TEST_EMR VALUES (:ID)", new OracleParameter("ID", 2)));
+        Assert.Equal(2, Convert.ToInt32(OracleHelper1.ExecuteScalar("SELECT COUNT(*) FROM TEST_EMR")));
+        Assert.Equal(1, OracleHelper1.ExecuteDataTable("SELECT ID FROM TEST_EMR WHERE ID > :low", new OracleParameter("low", 1)).Rows.Count);
     }
 }
